@@ -149,6 +149,7 @@ public class Controller : MonoBehaviour {
     /// </summary>
     void Update() {
         if (pageSelected >= 2) {
+            JoyStickLookout();
             JoystickInvert();
             JoystickDeadzone();
             JoysticksDisplay();
@@ -496,7 +497,7 @@ public class Controller : MonoBehaviour {
     /// </summary>
     public void DefaultPref() {
         PlayerPrefs.SetString("ThrottleStick", "Horizontal");
-        PlayerPrefs.SetInt("ThrottleInvert", 0);
+        PlayerPrefs.SetInt("ThrottleInvert", 1);
         PlayerPrefs.SetInt("ThrottleDeadzone", 0);
         PlayerPrefs.SetFloat("ThrottleRate", 1f);
         PlayerPrefs.SetFloat("ThrottleExp", 0f);
@@ -504,7 +505,7 @@ public class Controller : MonoBehaviour {
         PlayerPrefs.SetFloat("ThrottleScale", 1);
 
         PlayerPrefs.SetString("YawStick", "Vertical");
-        PlayerPrefs.SetInt("YawInvert", 0);
+        PlayerPrefs.SetInt("YawInvert", 1);
         PlayerPrefs.SetInt("YawDeadzone", 0);
         PlayerPrefs.SetFloat("YawRate", 1f);
         PlayerPrefs.SetFloat("YawExp", .5f);
@@ -512,7 +513,7 @@ public class Controller : MonoBehaviour {
         PlayerPrefs.SetFloat("YawScale", 1);
 
         PlayerPrefs.SetString("PitchStick", "Third");
-        PlayerPrefs.SetInt("PitchInvert", 0);
+        PlayerPrefs.SetInt("PitchInvert", 1);
         PlayerPrefs.SetInt("PitchDeadzone", 0);
         PlayerPrefs.SetFloat("PitchRate", 1f);
         PlayerPrefs.SetFloat("PitchExp", .5f);
@@ -520,7 +521,7 @@ public class Controller : MonoBehaviour {
         PlayerPrefs.SetFloat("PitchScale", 1);
 
         PlayerPrefs.SetString("RollStick", "Fourth");
-        PlayerPrefs.SetInt("RollInvert", 0);
+        PlayerPrefs.SetInt("RollInvert", 1);
         PlayerPrefs.SetInt("RollDeadzone", 0);
         PlayerPrefs.SetFloat("RollRate", 1f);
         PlayerPrefs.SetFloat("RollExp", .5f);
@@ -678,6 +679,13 @@ public class Controller : MonoBehaviour {
     public void ChangeStick() {
         change = true;
         lookOutJoystick = "";
+    }
+
+    /// <summary>
+    /// The page arrows: the next arrow passes 1 and the previous one -1, within pages 1 to 5.
+    /// </summary>
+    public void ChangePage(int step) {
+        pageSelected = Mathf.Clamp(pageSelected + step, 1, 5);
     }
 
     public void CalibrateButton() {

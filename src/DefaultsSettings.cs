@@ -42,8 +42,8 @@ public class DefaultsSettings : MonoBehaviour
 			PlayerPrefs.SetString("ThrottleStick","Vertical");
 		}
 		if (!PlayerPrefs.HasKey("ThrottleInvert")) {
-			// Invert flags are stored as 0 or 1. First-run defaults set 1 here, while SetDefaults
-			// writes 0.
+			// Invert flags are stored as 1 or -1, since the flight multiplies each PC axis by its
+			// flag. First-run defaults set 1 here, while SetDefaults writes 0.
 			PlayerPrefs.SetInt("ThrottleInvert",1);
 		}
 		if (!PlayerPrefs.HasKey("ThrottleDeadzone")) {

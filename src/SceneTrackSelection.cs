@@ -144,6 +144,12 @@ public class SceneTrackSelection : MonoBehaviour
         }
     }
 
+    public void TrackDesignerButtonPressed()
+    {
+        TrackDesigner.trackDesigner = true;
+        SceneManager.LoadScene("Scene_Main");
+    }
+
     private void AssignLapsFromDropdown()
     {
         switch (lapSelection.value)

@@ -214,7 +214,7 @@ public class ui_scripts : Photon.PunBehaviour {
             networkPlayersBaseTextUI.SetActive(false);
         }
         // Set the pre-start camera active only if the race is in the prerace state
-        if (RaceControl.state == RaceState.PRERACE && OfflineMode.offlineMode == false) {
+        if (RaceControl.state == RaceState.PRE_START && OfflineMode.offlineMode == false) {
             preStartCamera.gameObject.SetActive(true);
         }
         else {

@@ -91,10 +91,13 @@ namespace RC_Simulator
         private void Start()
         {
             // These defaults of 1 match the free combination in CheckPro, so the pro warning stays
-            // hidden until another scene or track is picked.
-            sceneSelected = 1;
-            trackSelected = 1;
-            totalLaps = 1;
+            // hidden until another scene or track is picked. The race scene keeps the room's values.
+            if (SceneManager.GetActiveScene().name == "UI")
+            {
+                sceneSelected = 1;
+                trackSelected = 1;
+                totalLaps = 1;
+            }
             errorJoiningCreatingRoom = "";
             scene_name = "Scene_Main";
             
@@ -321,7 +324,8 @@ namespace RC_Simulator
                 {
                     Debug.Log("Passed");
                     EnableProWarning.SetActive(false);
-                    SceneManager.LoadScene(scene_name);
+                    // LoadLevel, so that automaticallySyncScene takes the pilots who join there too.
+                    PhotonNetwork.LoadLevel(scene_name);
                 }
                 else
                 {
