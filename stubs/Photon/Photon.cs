@@ -169,7 +169,7 @@ public static class PhotonNetwork
         if (!connected || inRoom) return false;
         if (PhotonServer.rooms.Any(r => r.Name == roomName))
         {
-            PhotonServer.Dispatch("OnPhotonCreateRoomFailed", new object[] { (short)32766, "A game with the specified id already exist." });
+            PhotonServer.Dispatch("OnPhotonCreateRoomFailed", new object[] { new object[] { (short)32766, "A game with the specified id already exist." } });
             return true;
         }
         room = PhotonServer.NewRoom(roomName, roomOptions, player);
