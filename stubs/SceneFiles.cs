@@ -119,7 +119,7 @@ namespace UnityEngine
             water.tag = "water";
             water.transform.SetParent(waterPark.transform, false);
             GameObject basement = new GameObject("Basement");
-            if (NetworkManager.trackSelected >= 1) BuildTrack();
+            if (NetworkManager.trackSelected >= 1 && !TrackDesigner.trackDesigner) BuildTrack();
 
             // The track designer, off unless TrackDesigner.trackDesigner is set.
             GameObject trackCanvas = Node("Canvas_TrackDesigner", null, typeof(Canvas), typeof(UI.GraphicRaycaster));
