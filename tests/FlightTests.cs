@@ -49,10 +49,7 @@ public class FlightTests : Host
     [Fact]
     public void Mode2ReversesThrustAtTheBottomOfTheThrottle()
     {
-        Open("UI");
-        PlayerPrefs.SetInt("Quad_Mode", 2);
-        Find<SceneTrackSelection>("SceneTrackSelection").FreeFlightButtonPressed();
-        EngineHost.Frames(2);
+        FreeFlight(("Quad_Mode", 2));
         Drag("MobileJoystickLeft", 0f, -1f, lift: true);
         EngineHost.Seconds(0.1f);
         Assert.All(Quad.GetComponentsInChildren<Propeller_Thrust>(), p => Assert.True(p.thrust < -4f));
@@ -101,10 +98,7 @@ public class FlightTests : Host
     [InlineData(4, "MobileJoystickLeft", "MobileJoystickRight")]
     public void ATouchDragFliesTheQuadInEachTouchLayout(int mode, string throttleStick, string otherStick)
     {
-        Open("UI");
-        PlayerPrefs.SetInt("TouchPadMode", mode);
-        Find<SceneTrackSelection>("SceneTrackSelection").FreeFlightButtonPressed();
-        EngineHost.Frames(2);
+        FreeFlight(("TouchPadMode", mode));
         Drag(throttleStick, 0f, 0.4f, lift: true);
         Drag(otherStick, 0f, 0.5f, lift: true);
         EngineHost.Seconds(1f);
@@ -116,10 +110,7 @@ public class FlightTests : Host
     [Fact]
     public void AThrottleStickSpringsBackWhenTheSpringIsOn()
     {
-        Open("UI");
-        PlayerPrefs.SetInt("Throttle_Spring", 0);
-        Find<SceneTrackSelection>("SceneTrackSelection").FreeFlightButtonPressed();
-        EngineHost.Frames(2);
+        FreeFlight(("Throttle_Spring", 0));
         Drag("MobileJoystickLeft", 2f, 0.4f, lift: false);
         Assert.Equal(1f, Find<JoystickOnScreen>("MobileJoystickLeft").m_HorizontalVirtualAxis);
         Drag("MobileJoystickLeft", 0f, 0.4f, lift: true);
@@ -129,10 +120,7 @@ public class FlightTests : Host
     [Fact]
     public void APcAxisFliesTheQuadInMode0WithTheTouchSticksHidden()
     {
-        Open("UI");
-        PlayerPrefs.SetInt("TouchPadMode", 0);
-        Find<SceneTrackSelection>("SceneTrackSelection").FreeFlightButtonPressed();
-        EngineHost.Frames(2);
+        FreeFlight(("TouchPadMode", 0));
         Assert.Null(GameObject.Find("MobileJoystickLeft"));
         Input.SetAxis("Vertical", -0.6f);
         EngineHost.Seconds(1f);

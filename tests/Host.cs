@@ -39,10 +39,11 @@ public abstract class Host
 
     protected static GameObject Quad => GameObject.Find("Quad_250(Clone)");
 
-    /// <summary>Free flight from the menu, as its button does, a few frames in.</summary>
-    protected static void FreeFlight()
+    /// <summary>Free flight from the menu, as its button does, a few frames in, with these settings saved first.</summary>
+    protected static void FreeFlight(params (string key, int value)[] settings)
     {
         Open("UI");
+        foreach (var (key, value) in settings) PlayerPrefs.SetInt(key, value);
         Find<SceneTrackSelection>("SceneTrackSelection").FreeFlightButtonPressed();
         EngineHost.Frames(2);
     }
