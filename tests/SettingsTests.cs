@@ -58,11 +58,22 @@ public class SettingsTests : Host
     }
 
     [Fact]
-    public void OnPage2ChangeStickThenAMovedAxisBecomesTheThrottleAndTheButtonTurnsBackFromRed()
+    public void TheScreenShowsTheSticksCurvesAndPadsAndOnPage2AMovedAxisBecomesTheThrottle()
     {
         Open("UI");
         Controller c = ControllerScreen();
+        Input.SetJoystickNames("", "Pad");
+        Input.SetAxis("Vertical", -0.5f);
+        EngineHost.Frames(1);
+        Assert.Equal("Connected: Pad ", c.controllerConnected.text);
+        Assert.Equal(new Vector3(0f, 25f, 0f), c.leftStickCalPos.transform.localPosition);
+
         c.ChangePage(1);
+        c.throttleRateGraphSlider.value = 0.5f;
+        EngineHost.Frames(1);
+        Assert.Equal(-0.25f, c.throttleSlider.value);
+        Assert.Equal(new Vector3(-40f, -20f, 0f), c.throttleGraphL.transform.GetChild(0).localPosition);
+        Input.SetAxis("Vertical", 0f);
         c.ChangeStick();
         Input.SetAxis("Seven", 0.45f);
         EngineHost.Frames(1);

@@ -133,7 +133,6 @@ public static class PhotonNetwork
     public static Room room { get; internal set; }
     public static bool inRoom => room != null;
     public static PhotonPlayer player { get; internal set; } = new PhotonPlayer(1, "Pilot");
-    public static string playerName { get => player.NickName; set => player.NickName = value; }
     public static PhotonPlayer[] playerList => room != null ? room.players.ToArray() : new[] { player };
     public static bool isMasterClient => room != null && room.master == player;
     /// <summary>The server's clock, which here is the stand-in engine's.</summary>

@@ -33,7 +33,6 @@ namespace UnityEngine
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
-        public void AddForce(Vector3 f) => force += f;
         public void AddForce(float x, float y, float z) => force += new Vector3(x, y, z);
         public void AddTorque(Vector3 t) => torque += t;
         public void AddTorque(float x, float y, float z) => torque += new Vector3(x, y, z);
@@ -68,12 +67,8 @@ namespace UnityEngine
         public bool isTrigger;
     }
 
-    /// <summary>What OnCollisionEnter receives; the host fills it in.</summary>
-    public class Collision
-    {
-        public GameObject gameObject;
-        public Vector3 relativeVelocity;
-    }
+    /// <summary>What OnCollisionEnter receives; the scripts read nothing of it.</summary>
+    public class Collision { }
 
     public class Material
     {

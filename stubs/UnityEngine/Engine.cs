@@ -15,7 +15,6 @@ namespace UnityEngine
         /// <summary>Start for new behaviours, FixedUpdate, the rigid-body step, Update, LateUpdate.</summary>
         public static void Frame()
         {
-            Time.frameCount++;
             Time.deltaTime = Time.fixedDeltaTime;
             Time.time += Time.deltaTime;
             List<MonoBehaviour> all = Engine.objects.Where(o => o.activeInHierarchy)
@@ -45,7 +44,6 @@ namespace UnityEngine
         {
             foreach (GameObject go in Engine.objects.Where(o => o.transform.parent == null).ToList()) Object.Destroy(go);
             Time.time = 0f;
-            Time.frameCount = 0;
             Input.Reset();
             SceneManagement.SceneManager.active = new SceneManagement.Scene("");
         }
@@ -64,10 +62,9 @@ namespace UnityEngine
         public static float deltaTime;
         public static float fixedDeltaTime = 0.02f;
         public static float time;
-        public static int frameCount;
     }
 
-    public enum KeyCode { None, Escape, Return, Space }
+    public enum KeyCode { None, Escape }
 
     /// <summary>The input devices: what the host has set is what the scripts read.</summary>
     public static class Input
@@ -123,7 +120,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => prefs[key] = value;
         public static void SetString(string key, string value) => prefs[key] = value;
         public static void DeleteAll() => prefs.Clear();
-        public static void Save() { }
     }
 
     public static class Application

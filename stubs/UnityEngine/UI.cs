@@ -8,25 +8,15 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     public abstract class UnityEventBase { }
 
-    public class UnityEvent : UnityEventBase
-    {
-        readonly List<UnityAction> calls = new List<UnityAction>();
-        public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void Invoke() { foreach (var c in calls.ToArray()) c(); }
-    }
-
     public class UnityEvent<T0> : UnityEventBase
     {
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
         public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
     }
 }
@@ -61,10 +51,7 @@ namespace UnityEngine.UI
         public string text = "";
     }
 
-    public class Image : Behaviour
-    {
-        public Color color = Color.white;
-    }
+    public class Image : Behaviour { }
 
     public struct ColorBlock
     {
