@@ -14,6 +14,7 @@ public class FlightTests : Host
         Assert.True(Quad.transform.position.y > 5f);
         Assert.StartsWith("Altitude: ", Find<Text>("altitude_text").text);
         Assert.True(Quadcopter_Dynamics.ver_vel > 2f);
+        Assert.True((Quad.transform.rotation * Vector3.up).y > 0.99f);
 
         Drag("MobileJoystickLeft", 0f, -1f, lift: true);
         EngineHost.Seconds(2f);
