@@ -253,14 +253,8 @@ public static class PhotonServer
     /// <summary>Sends a PUN callback by name to every active behaviour, as PUN does.</summary>
     internal static void Dispatch(string callback, params object[] args)
     {
-        var all = UnityEngine.Engine.objects.Where(o => o.activeInHierarchy)
-            .SelectMany(o => o.GetComponents<UnityEngine.MonoBehaviour>()).ToList();
-        foreach (var b in all)
-        {
-            if (b == null || !b.isActiveAndEnabled) continue;
-            MethodInfo m = UnityEngine.Engine.FindMethod(b.GetType(), callback);
-            if (m != null && m.GetParameters().Length == args.Length) m.Invoke(b, args);
-        }
+        foreach (var b in UnityEngine.Engine.Behaviours())
+            if (b.isActiveAndEnabled) UnityEngine.Engine.Call(b, callback, args);
     }
 
     internal static Room NewRoom(string roomName, RoomOptions options, PhotonPlayer master)

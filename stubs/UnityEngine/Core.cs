@@ -103,7 +103,7 @@ namespace UnityEngine
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
         public T[] GetComponentsInChildren<T>() => transform.SelfAndDescendants()
-            .Where(t => t.gameObject.activeInHierarchy || t.gameObject.isAsset)
+            .Where(t => t.gameObject.activeInHierarchy)
             .SelectMany(t => t.gameObject.components.OfType<T>()).ToArray();
 
         public bool CompareTag(string t) => tag == t;
@@ -111,11 +111,7 @@ namespace UnityEngine
         /// <summary>Calls the named method, private ones too, on every behaviour of this object.</summary>
         public void SendMessage(string methodName, object value = null)
         {
-            foreach (var b in components.OfType<MonoBehaviour>().ToArray())
-            {
-                MethodInfo m = Engine.FindMethod(b.GetType(), methodName);
-                if (m != null) m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { value });
-            }
+            foreach (var b in components.OfType<MonoBehaviour>().ToArray()) Engine.Call(b, methodName, value);
         }
 
         public static GameObject Find(string name) =>
@@ -249,11 +245,16 @@ namespace UnityEngine
             return methods[(type, name)] = m;
         }
 
-        internal static void Call(MonoBehaviour b, string name)
+        /// <summary>The behaviours of the active objects, in the order the loop runs them.</summary>
+        internal static List<MonoBehaviour> Behaviours() =>
+            objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+
+        /// <summary>Calls the named method, private ones too, with as many of the arguments as it takes.</summary>
+        internal static void Call(MonoBehaviour b, string name, params object[] args)
         {
             MethodInfo m = FindMethod(b.GetType(), name);
             if (m == null) return;
-            try { m.Invoke(b, null); }
+            try { m.Invoke(b, args.Take(m.GetParameters().Length).ToArray()); }
             catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
         }
 

@@ -17,8 +17,7 @@ namespace UnityEngine
         {
             Time.deltaTime = Time.fixedDeltaTime;
             Time.time += Time.deltaTime;
-            List<MonoBehaviour> all = Engine.objects.Where(o => o.activeInHierarchy)
-                .SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+            List<MonoBehaviour> all = Engine.Behaviours();
             foreach (MonoBehaviour b in all.Where(b => Live(b) && !b.started))
             {
                 b.started = true;
