@@ -48,7 +48,7 @@ public class MultiplayerTests : Host
     }
 
     [Fact]
-    public void ConnectingJoinsTheLobbyAndListsOtherClientsRoomsWithTheirLabels()
+    public void ConnectingJoinsTheLobbyListsOtherClientsRoomsWithTheirLabelsAndJoinEntersTheRoomTheCaptionShows()
     {
         NetworkManager network = Lobby();
         Assert.True(PhotonNetwork.insideLobby);
@@ -61,6 +61,10 @@ public class MultiplayerTests : Host
         RoomOfOtherClient("Secret", 1, visible: false);
         Assert.Equal(new[] { "Noon / Park / Track 1 / Laps 5", "Dusk / Water Park / Track 1 / Laps 5 / PRO ONLY" },
             network.roomListUI.options.ConvertAll(o => o.text));
+
+        Assert.Equal("Noon / Park / Track 1 / Laps 5", network.roomListUI.captionText.text);
+        network.join_room();
+        Assert.Equal("Noon", PhotonNetwork.room.Name);
     }
 
     [Fact]
@@ -90,25 +94,33 @@ public class MultiplayerTests : Host
         Assert.False(PhotonNetwork.inRoom);
 
         RoomOfOtherClient("Dusk", 2);
+        RoomOfOtherClient("Noon", 1);
         network.join_room();
         Assert.True(network.EnableProWarning.activeSelf);
         Assert.False(PhotonNetwork.inRoom);
     }
 
     [Fact]
-    public void ANameInUseAndAMissingRoomGiveTheirMessages()
+    public void ANameInUseAndAMissingRoomShowTheirMessagesInTheMenuUntilTheNextCreate()
     {
         NetworkManager network = Lobby();
         RoomOfOtherClient("Noon", 1);
         network.createRoomName.text = "Noon";
         network.create_room();
-        Assert.Equal("Room name is being used now. Use another name for to create new room.", NetworkManager.errorJoiningCreatingRoom);
+        EngineHost.Frames(1);
+        Assert.Equal("Room name is being used now. Use another name for to create new room.", network.errorJoiningCreatingRoomText.text);
 
         network.Join_Hidden_Check(true);
         network.joinHiddenName.GetComponent<InputField>().text = "Nowhere";
         network.join_room();
-        Assert.Equal("Game does not exist", NetworkManager.errorJoiningCreatingRoom);
+        EngineHost.Frames(1);
+        Assert.Equal("Game does not exist", network.errorJoiningCreatingRoomText.text);
         Assert.False(PhotonNetwork.inRoom);
+
+        network.createRoomName.text = "Evening";
+        network.create_room();
+        Assert.Equal("", NetworkManager.errorJoiningCreatingRoom);
+        Assert.Equal("Evening", PhotonNetwork.room.Name);
     }
 
     [Fact]

@@ -44,6 +44,7 @@ namespace RC_Simulator
         public Transform disableNetworkButton;
         public Transform multiplayerSettingsGroup; //Game Settings will be shown only in Multiplayer Group only.
         public GameObject EnableProWarning;
+        public Text errorJoiningCreatingRoomText;
 
         //shown by quick messages on screen if there was any error joining or creating a room
         public static string errorJoiningCreatingRoom;
@@ -107,6 +108,7 @@ namespace RC_Simulator
 
         void Update()
         {
+            errorJoiningCreatingRoomText.text = errorJoiningCreatingRoom;
             // The enable button is only updated in the "UI" scene; in other scenes it keeps
             // whatever state it last had.
             if (SceneManager.GetActiveScene().name == "UI" && PhotonNetwork.connectionState == ConnectionState.Disconnected)
@@ -426,10 +428,10 @@ namespace RC_Simulator
             roomListUI.AddOptions(roomNameCustomDisplay); //populate the rooom list
 
             // With no rooms, roomNameToJoin keeps its previous value. Otherwise it defaults to the
-            // last room listed.
+            // first room listed, the one the caption shows once the options are rebuilt.
             if (s - m_hidden >= 1)
             {
-                roomNameToJoin = roomName[s - m_hidden - 1];
+                roomNameToJoin = roomName[0];
             }
 
             total_Rooms = s;
