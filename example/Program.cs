@@ -13,9 +13,10 @@ GameObject.Find("SceneTrackSelection").GetComponent<SceneTrackSelection>().FreeF
 EngineHost.Frames(5);
 Console.WriteLine("Scene '" + SceneManager.GetActiveScene().name + "', quad spawned: " + (GameObject.Find("Quad_250(Clone)") != null));
 
-// Throttle is on the left stick in the default touch mode; the spring is off, so it stays up.
+// Throttle is on the left stick in the default touch mode. Its knob rests at the bottom of its
+// travel, 100 below the centre, and is dragged to 40 above it; the spring is off, so it stays up.
 JoystickOnScreen throttleStick = GameObject.Find("MobileJoystickLeft").GetComponent<JoystickOnScreen>();
-var touch = new PointerEventData(null) { position = throttleStick.transform.position + new Vector3(0f, 40f, 0f) };
+var touch = new PointerEventData(null) { position = throttleStick.transform.position + new Vector3(0f, 140f, 0f) };
 throttleStick.OnDrag(touch);
 throttleStick.OnPointerUp(touch);
 Console.WriteLine("Throttle stick dragged up.");

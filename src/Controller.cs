@@ -630,12 +630,13 @@ public class Controller : MonoBehaviour {
             rollToggleDeadzone.isOn = false;
         }
 
-        // On 0 the dropdown is left unchanged. Otherwise the stored mode minus 1 becomes the
-        // dropdown index.
+        // On 0 the toggle is on and the dropdown is left unchanged. Otherwise the toggle is off and
+        // the stored mode minus 1 becomes the dropdown index.
         if (PlayerPrefs.GetInt("TouchPadMode") == 0) {
             enableController.isOn = true;
         }
         else {
+            enableController.isOn = false;
             inputModeSelected.value = PlayerPrefs.GetInt("TouchPadMode") - 1;
         }
 
@@ -958,9 +959,11 @@ public class Controller : MonoBehaviour {
         // Scale is the reciprocal of the held deflection, so a full push reads as magnitude 1.
         // Example: offset-corrected 0.8 gives scale 1.25. The sign is dropped because direction is
         // carried by tempInvert.
-        tempScale = 1f / (Input.GetAxis(tempStickName) + tempOffset);
-        if (tempScale < 0f) {
-            tempScale = -tempScale;
+        if (tempStick > 0.2f || tempStick < -0.2f) {
+            tempScale = 1f / (Input.GetAxis(tempStickName) + tempOffset);
+            if (tempScale < 0f) {
+                tempScale = -tempScale;
+            }
         }
 
     }

@@ -22,6 +22,12 @@ public class JoystickOnScreen : MonoBehaviour, IDragHandler, IPointerUpHandler
         int mode = PlayerPrefs.GetInt("TouchPadMode");
         bool throttleStick = (name == "MobileJoystickLeft" && (mode == 2 || mode == 4)) || (name == "MobileJoystickRight" && (mode == 1 || mode == 3));
         holdVertical = throttleStick && PlayerPrefs.GetInt("Throttle_Spring") == 1;
+        // A held, zero-centred throttle starts at the bottom of its travel, -1, its rest.
+        if (holdVertical && PlayerPrefs.GetInt("Throttle_Zero_Center") == 1)
+        {
+            m_VerticalVirtualAxis = -1f;
+            transform.position = m_StartPos + new Vector3(0f, -MovementRange, 0f);
+        }
     }
 
     public void OnDrag(PointerEventData data)

@@ -240,10 +240,10 @@ public class Quadcopter_Dynamics : Photon.PunBehaviour {
             manual_reset();
         }
     }
-    void Arm_Quad() {
+    public void Arm_Quad() {
         armed = !armed;
     }
-    void Change_Camera() {
+    public void Change_Camera() {
         if (CameraSettings.Camera_Active == 1) {
             CameraSettings.Change_Active_Camera(2);
         }

@@ -6,9 +6,13 @@ using Xunit;
 public class FlightTests : Host
 {
     [Fact]
-    public void ThrottleUpClimbsAndThrottleOffFalls()
+    public void AtRestTheQuadStaysOnTheGroundThrottleUpClimbsThrottleOffFallsAndDisarmingCutsThrust()
     {
         FreeFlight();
+        EngineHost.Seconds(1f);
+        Assert.Equal(0f, Quad.transform.position.y);
+        Assert.Equal(0f, Quadcopter_Dynamics.ver_vel);
+
         Drag("MobileJoystickLeft", 0f, 0.4f, lift: true);
         EngineHost.Seconds(2f);
         Assert.True(Quad.transform.position.y > 5f);
@@ -19,6 +23,14 @@ public class FlightTests : Host
         Drag("MobileJoystickLeft", 0f, -1f, lift: true);
         EngineHost.Seconds(2f);
         Assert.True(Quadcopter_Dynamics.ver_vel < -2f);
+
+        var dynamics = Quad.GetComponent<Quadcopter_Dynamics>();
+        dynamics.Arm_Quad();
+        EngineHost.Frames(1);
+        Assert.All(Quad.GetComponentsInChildren<Propeller_Thrust>(), p => Assert.Equal(0f, p.thrust));
+        dynamics.Arm_Quad();
+        EngineHost.Frames(1);
+        Assert.All(Quad.GetComponentsInChildren<Propeller_Thrust>(), p => Assert.True(p.thrust > 0f));
     }
 
     [Fact]

@@ -118,11 +118,11 @@ public class HudTests : Host
         Assert.True(onboard.enabled);
         Assert.False(ground.enabled);
 
-        Quad.SendMessage("Change_Camera");
+        Quad.GetComponent<Quadcopter_Dynamics>().Change_Camera();
         Assert.Equal(2, CameraSettings.Camera_Active);
         Assert.False(onboard.enabled);
         Assert.True(ground.enabled);
-        Quad.SendMessage("Change_Camera");
+        Quad.GetComponent<Quadcopter_Dynamics>().Change_Camera();
         Assert.Equal(1, CameraSettings.Camera_Active);
         Assert.True(onboard.enabled);
     }

@@ -46,6 +46,12 @@ public class SettingsTests : Host
         AssertAxis(c, leftHor, "Horizontal", -1, 0f, 1f / 0.9f);
         AssertAxis(c, rightVer, "Third", -1, -0.05f, 1f / 0.6f);
         AssertAxis(c, rightHor, "Fourth", 1, 0f, 2f);
+
+        // A step accepted with no stick moved falls back to the first axis at scale 1.
+        c.CalibrateButton();
+        c.AcceptCalButton();
+        c.AcceptCalButton();
+        Assert.Equal(1f, Field<float>(c, leftVer + "Scale"));
     }
 
     static void AssertAxis(Controller c, string control, string axis, int invert, float offset, float scale)
@@ -100,7 +106,12 @@ public class SettingsTests : Host
     {
         Open("UI");
         Controller c = ControllerScreen();
+        c.enableController.isOn = true;
+        c.SavePref();
         c.DefaultPref();
+        Assert.False(c.enableController.isOn);
+        c.SavePref();
+        Assert.Equal(2, PlayerPrefs.GetInt("TouchPadMode"));
         c.throttleToggleDeadzone.isOn = true;
         c.yawToggleInvert.isOn = true;
         c.rollRateGraphSlider.value = 1.5f;

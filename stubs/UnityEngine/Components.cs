@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's built-in components the scripts use: Rigidbody (integrated each
-// fixed step, no collision detection: the host sends OnCollisionEnter/OnTriggerEnter), Collider,
+// fixed step, its fall stopped by the scene's ground at y = 0, no other collision detection: the
+// host sends OnCollisionEnter/OnTriggerEnter), Collider,
 // Collision, Physics (its raycast hits nothing: there is no scene geometry), Renderer and Material,
 // AudioSource, Camera and Canvas.
 using System;
@@ -55,6 +56,12 @@ namespace UnityEngine
             angularVelocity *= Mathf.Clamp(1f - angularDrag * dt, 0f, 1f);
             if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity * (maxAngularVelocity / angularVelocity.magnitude);
             transform.position += velocity * dt;
+            // The scene's ground: a fall stops on its top, y = 0.
+            if (transform.position.y < 0f)
+            {
+                transform.position = new Vector3(transform.position.x, 0f, transform.position.z);
+                if (velocity.y < 0f) velocity.y = 0f;
+            }
             var w = new Quaternion(angularVelocity.x, angularVelocity.y, angularVelocity.z, 0f) * r;
             transform.rotation = new Quaternion(r.x + 0.5f * dt * w.x, r.y + 0.5f * dt * w.y, r.z + 0.5f * dt * w.z, r.w + 0.5f * dt * w.w).normalized;
             force = Vector3.zero;
