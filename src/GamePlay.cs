@@ -48,6 +48,7 @@ public class GamePlay : Photon.PunBehaviour
     {
         myStartPosition = transform.position;
         quadDynamics = GetComponent<Quadcopter_Dynamics>();
+        ShowSceneAndTrack(NetworkManager.sceneSelected, NetworkManager.trackSelected);
         totalGates = GameObject.FindGameObjectsWithTag("gates").Length;
         lapsFinished = 0;
         playerPosition = 0;
@@ -72,6 +73,21 @@ public class GamePlay : Photon.PunBehaviour
         {
             sendGlobalChat = false;
             photonView.RPC("ReceiveChat", PhotonTargets.All, PhotonNetwork.player.NickName + ": " + globalChatSend);
+        }
+    }
+
+    /// <summary>
+    /// Shows only the chosen scenery (1 Park, 2 Water Park, 3 Basement) and built-in track, as
+    /// TrackDesignerProcessing switches sceneries; track 0, a custom track, shows none of them.
+    /// "Scene_Main" holds them all active.
+    /// </summary>
+    public static void ShowSceneAndTrack(int scene, int track)
+    {
+        string[] sceneries = { "Park", "Water_Park", "Basement" };
+        for (int i = 1; i <= 3; i++)
+        {
+            GameObject.Find(sceneries[i - 1])?.SetActive(scene == i);
+            GameObject.Find("Track_" + i)?.SetActive(track == i);
         }
     }
 

@@ -9,7 +9,7 @@ using RC_Simulator;
 /// Starts free flight (freeFlight 1) or a time trial (0) without the network: carries the scene,
 /// track and laps to where the race code reads them, loads "Scene_Main" and spawns the quad on the
 /// start position. A custom track comes with scene and track 0 and its name, and its gates are
-/// placed from its file.
+/// placed from its file, in the scenery they were designed in.
 /// </summary>
 public class OfflineMode
 {
@@ -56,6 +56,8 @@ public class OfflineMode
             XmlReader reader = XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null });
             track = new XmlSerializer(typeof(CustomTrackDatabase)).Deserialize(reader) as CustomTrackDatabase;
         }
+        // Slot 1 gives the scene of the whole track, as in TrackDesignerProcessing.OpenGates.
+        NetworkManager.sceneSelected = track.list[1].scene;
         string[] prefabs = { "Gate_Simple_Variant", "GateOther_Variant", "GateSide_Variant" };
         Vector3 baseRotation = Quaternion.Euler(-90, 180, 0).eulerAngles;
         for (int g = 1; g <= track.list.Count - 2; g++)

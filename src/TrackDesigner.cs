@@ -55,6 +55,8 @@ public class TrackDesigner : MonoBehaviour
     }
 
     void EnableTrackDesigner(){
+        // No built-in track; TrackDesignerProcessing shows the scenery its dropdown picks.
+        GamePlay.ShowSceneAndTrack(0, 0);
         mainCanvas.SetActive(false);
         joystickCanvas.SetActive(false);
         trackCanvas.SetActive(true);

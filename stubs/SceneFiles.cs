@@ -19,6 +19,14 @@ namespace UnityEngine
         static readonly string[] trackNames = { "Track 1", "Track 2", "Track 3" };
         static readonly string[] lapNames = { "1 Lap", "5 Laps", "10 Laps" };
 
+        /// <summary>Where the gates of the built-in tracks 1, 2 and 3 stand, in their order.</summary>
+        static readonly Vector3[][] trackGates =
+        {
+            new[] { new Vector3(0f, 1f, 10f), new Vector3(0f, 1f, 20f), new Vector3(0f, 1f, 30f) },
+            new[] { new Vector3(0f, 1f, 12f), new Vector3(12f, 2f, 24f), new Vector3(0f, 1f, 36f), new Vector3(-12f, 2f, 24f) },
+            new[] { new Vector3(5f, 1f, 8f), new Vector3(15f, 3f, 16f), new Vector3(5f, 1f, 24f), new Vector3(-5f, 3f, 16f), new Vector3(-15f, 1f, 8f) }
+        };
+
         internal static void BuildScene(string name)
         {
             if (name == "UI") BuildMenu();
@@ -119,7 +127,7 @@ namespace UnityEngine
             water.tag = "water";
             water.transform.SetParent(waterPark.transform, false);
             GameObject basement = new GameObject("Basement");
-            if (NetworkManager.trackSelected >= 1 && !TrackDesigner.trackDesigner) BuildTrack();
+            BuildTracks();
 
             // The track designer, off unless TrackDesigner.trackDesigner is set.
             GameObject trackCanvas = Node("Canvas_TrackDesigner", null, typeof(Canvas), typeof(UI.GraphicRaycaster));
@@ -158,16 +166,19 @@ namespace UnityEngine
             Script<NetworkManager>("NetworkManager", null, n => n.scene_name = "Scene_Main");
         }
 
-        /// <summary>The built-in track: three gates in a line, numbered as the designer numbers them.</summary>
-        static void BuildTrack()
+        /// <summary>The built-in tracks "Track_1" to "Track_3", all active as the file saves them; gates numbered as the designer numbers them.</summary>
+        static void BuildTracks()
         {
-            GameObject track = new GameObject("Track");
-            for (int g = 1; g <= 3; g++)
+            for (int t = 0; t < trackGates.Length; t++)
             {
-                GameObject gate = Object.Instantiate(Resources.Load<GameObject>("Gate_Simple_Variant"), new Vector3(0f, 1f, 10f * g), Quaternion.identity, track.transform);
-                gate.name = "GateP_" + g;
-                gate.transform.GetChild(0).gameObject.name = "Gate_" + g;
-                gate.transform.GetChild(1).gameObject.name = "GateArrow_" + g;
+                GameObject track = new GameObject("Track_" + (t + 1));
+                for (int g = 1; g <= trackGates[t].Length; g++)
+                {
+                    GameObject gate = Object.Instantiate(Resources.Load<GameObject>("Gate_Simple_Variant"), trackGates[t][g - 1], Quaternion.identity, track.transform);
+                    gate.name = "GateP_" + g;
+                    gate.transform.GetChild(0).gameObject.name = "Gate_" + g;
+                    gate.transform.GetChild(1).gameObject.name = "GateArrow_" + g;
+                }
             }
         }
 

@@ -40,12 +40,26 @@ public abstract class Host
     protected static GameObject Quad => GameObject.Find("Quad_250(Clone)");
 
     /// <summary>Free flight from the menu, as its button does, a few frames in, with these settings saved first.</summary>
-    protected static void FreeFlight(params (string key, int value)[] settings)
+    protected static void FreeFlight(params (string key, int value)[] settings) => FreeFlightOn(1, 1, settings);
+
+    /// <summary>Free flight as above, on the scene and built-in track chosen in the menu's lists, 1 to 3.</summary>
+    protected static void FreeFlightOn(int scene, int track, params (string key, int value)[] settings)
     {
         Open("UI");
         foreach (var (key, value) in settings) PlayerPrefs.SetInt(key, value);
-        Find<SceneTrackSelection>("SceneTrackSelection").FreeFlightButtonPressed();
+        var menu = Find<SceneTrackSelection>("SceneTrackSelection");
+        menu.sceneSelection.value = scene - 1;
+        menu.trackSelection.value = track - 1;
+        menu.FreeFlightButtonPressed();
         EngineHost.Frames(2);
+    }
+
+    /// <summary>In "Scene_Main", only this scenery and this track (null for none) show, with this many gates.</summary>
+    protected static void AssertShown(string scenery, string track, int gates)
+    {
+        foreach (string name in new[] { "Park", "Water_Park", "Basement", "Track_1", "Track_2", "Track_3" })
+            Assert.Equal(name == scenery || name == track, GameObject.Find(name) != null);
+        Assert.Equal(gates, GameObject.FindGameObjectsWithTag("gates").Length);
     }
 
     /// <summary>A finger on the stick, dx and dy from its centre in stick ranges, then lifted or held.</summary>

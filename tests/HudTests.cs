@@ -10,7 +10,8 @@ public class HudTests : Host
     [Fact]
     public void TheHudShowsCrashSplashAndRangeWarningsAndHidesTheNetworkPanelsOffline()
     {
-        FreeFlight();
+        PlayFabAuthenticator.EnablePro = true;
+        FreeFlightOn(2, 1);
         Quad.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 8f);
         Quad.SendMessage("OnCollisionEnter", new Collision());
         Quad.SendMessage("OnTriggerEnter", GameObject.Find("Water").GetComponent<Collider>());

@@ -68,10 +68,13 @@ public class MultiplayerTests : Host
     }
 
     [Fact]
-    public void CreatingARoomLoadsTheRaceSceneWithTheRoomsLapsAndSpawnsTheQuadOnItsGridSlot()
+    public void CreatingARoomLoadsTheRaceSceneWithTheRoomsLapsSceneryAndTrackAndSpawnsTheQuadOnItsGridSlot()
     {
+        PlayFabAuthenticator.EnablePro = true;
         NetworkManager network = Lobby();
         network.totalLapsUI.value = 1;
+        network.sceneListUI.value = 1;
+        network.trackListUI.value = 1;
         network.createRoomName.text = "Evening";
         network.CheckProBeforeCreatingRoom();
         EngineHost.Frames(2);
@@ -80,6 +83,7 @@ public class MultiplayerTests : Host
         Assert.Equal(5, PhotonNetwork.room.CustomProperties["N"]);
         Assert.Equal("Scene_Main", SceneManager.GetActiveScene().name);
         Assert.Equal(5, NetworkManager.totalLaps);
+        AssertShown("Water_Park", "Track_2", 4);
         Assert.True((Quad.transform.position - new Vector3(1f, 0.5f, 0f)).magnitude < 0.1f);
         Assert.Equal("Waiting for pilots to join", Find<Text>("Common_Messages").text);
     }

@@ -10,10 +10,25 @@ public class OfflineTests : Host
     static void GateCrossed(int gate) => Quad.SendMessage("OnTriggerEnter", Find<Collider>("Gate_" + gate));
 
     [Fact]
+    public void WithProTheChosenSceneryAndTrackAreTheOnesFlownAndALapCountsThroughItsGates()
+    {
+        PlayFabAuthenticator.EnablePro = true;
+        FreeFlightOn(3, 3);
+        AssertShown("Basement", "Track_3", 5);
+        foreach (int gate in new[] { 1, 2, 3, 4, 5, 1 })
+        {
+            GateCrossed(gate);
+            EngineHost.Frames(1);
+        }
+        Assert.Equal(1, GamePlay.lapsFinished);
+    }
+
+    [Fact]
     public void FreeFlightFromTheMenuSpawnsAFlyableQuadAndExitReturnsToTheMenuWithTheQuadGone()
     {
         FreeFlight();
         Assert.Equal("Scene_Main", SceneManager.GetActiveScene().name);
+        AssertShown("Park", "Track_1", 3);
         Assert.True(OfflineMode.offlineMode);
         Assert.False(OfflineMode.offlineModeTimeTrial);
         Assert.Same(Quad, OfflineMode.quad);
@@ -90,12 +105,12 @@ public class OfflineTests : Host
     }
 
     [Fact]
-    public void ASavedCustomTrackOpensWithItsGatesWhereTheFilePutsThemForAPilotWithPro()
+    public void ASavedCustomTrackOpensWithItsGatesWhereTheFilePutsThemInItsSceneryForAPilotWithPro()
     {
         var track = new CustomTrackDatabase();
         track.list.Add(new CustomTrackEntry());
-        track.list.Add(new CustomTrackEntry { typeOfGate = TypeOfGate.cloth, position = new Vector3(4f, 2f, 20f), scale = new Vector3(1f, 1f, 1f), color = new Color(1f, 0f, 0f) });
-        track.list.Add(new CustomTrackEntry { typeOfGate = TypeOfGate.simple, position = new Vector3(-4f, 1f, 40f), rotation = new Vector3(0f, 90f, 0f), scale = new Vector3(2f, 2f, 2f), color = Color.white });
+        track.list.Add(new CustomTrackEntry { scene = 2, typeOfGate = TypeOfGate.cloth, position = new Vector3(4f, 2f, 20f), scale = new Vector3(1f, 1f, 1f), color = new Color(1f, 0f, 0f) });
+        track.list.Add(new CustomTrackEntry { scene = 2, typeOfGate = TypeOfGate.simple, position = new Vector3(-4f, 1f, 40f), rotation = new Vector3(0f, 90f, 0f), scale = new Vector3(2f, 2f, 2f), color = Color.white });
         track.list.Add(new CustomTrackEntry());
         using (var file = File.Create(Application.persistentDataPath + "/gates_Loop.xml"))
             new System.Xml.Serialization.XmlSerializer(typeof(CustomTrackDatabase)).Serialize(file, track);
@@ -108,7 +123,7 @@ public class OfflineTests : Host
         menu.FreeFlightButtonPressed();
         EngineHost.Frames(2);
 
-        Assert.Equal(2, GameObject.FindGameObjectsWithTag("gates").Length);
+        AssertShown("Water_Park", null, 2);
         GameObject second = GameObject.Find("GateP_2");
         Assert.Equal(new Vector3(-4f, 1f, 40f), second.transform.position);
         Assert.Equal(new Vector3(200f, 200f, 200f), second.transform.localScale);
