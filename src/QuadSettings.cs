@@ -81,12 +81,15 @@ public class QuadSettings : MonoBehaviour
     void Start()
     {
         // ReadPref must run first so that the stored sensitivity index is in the dropdown before
-        // the presets are applied from it.
+        // the presets are applied from it. A stored PID-on flag keeps the saved PID values.
         ReadPref();
         // Sliders start locked. CheckPro in Update unlocks them only for Pro users with the toggle
         // on.
         DisbalePID();
-        UpdatePIDSliders();
+        if (!quadEnable_PID_Toggle.isOn)
+        {
+            UpdatePIDSliders();
+        }
     }
 
     // Update is called once per frame
@@ -146,14 +149,16 @@ public class QuadSettings : MonoBehaviour
     {
         
         // When no key has been saved, GetInt returns 0, so the sensitivity dropdown starts
-        // enabled.
+        // enabled and the PID toggle off.
         if (PlayerPrefs.GetInt("EnablePID") == 1)
         {
             quadSenstivityDropdown.enabled = false;
+            quadEnable_PID_Toggle.isOn = true;
         }
         else
         {
             quadSenstivityDropdown.enabled = true;
+            quadEnable_PID_Toggle.isOn = false;
         }
 
         // Keys that were never saved read as 0. Sliders then clamp 0 to their own minimum, so call

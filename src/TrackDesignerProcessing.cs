@@ -325,27 +325,27 @@ public class TrackDesignerProcessing : MonoBehaviour, IPointerClickHandler
             {
                 posXInput.text = gates[gateSelected].position.x.ToString("F1");
             }
-            else if (posXInput.isFocused)
+            else if (posXInput.isFocused && float.TryParse(posXInput.text, out float x))
             {
-                // float.Parse runs every frame while the field is focused, so the text has to stay
-                // parseable as a number the whole time.
-                gates[gateSelected].position.x = float.Parse(posXInput.text);
+                // Text that is not a number yet, such as an empty field or a lone minus sign, keeps
+                // the value as it is.
+                gates[gateSelected].position.x = x;
             }
             if (!posYInput.isFocused)
             {
                 posYInput.text = gates[gateSelected].position.y.ToString("F1");
             }
-            else if (posYInput.isFocused)
+            else if (posYInput.isFocused && float.TryParse(posYInput.text, out float y))
             {
-                gates[gateSelected].position.y = float.Parse(posYInput.text);
+                gates[gateSelected].position.y = y;
             }
             if (!posZInput.isFocused)
             {
                 posZInput.text = gates[gateSelected].position.z.ToString("F1");
             }
-            else if (posZInput.isFocused)
+            else if (posZInput.isFocused && float.TryParse(posZInput.text, out float z))
             {
-                gates[gateSelected].position.z = float.Parse(posZInput.text);
+                gates[gateSelected].position.z = z;
             }
             gatesObj[gateSelected].transform.position = gates[gateSelected].position;
         }
@@ -374,25 +374,25 @@ public class TrackDesignerProcessing : MonoBehaviour, IPointerClickHandler
             {
                 rotXInput.text = gates[gateSelected].rotation.x.ToString("F1");
             }
-            else if (rotXInput.isFocused)
+            else if (rotXInput.isFocused && float.TryParse(rotXInput.text, out float x))
             {
-                gates[gateSelected].rotation.x = float.Parse(rotXInput.text);
+                gates[gateSelected].rotation.x = x;
             }
             if (!rotYInput.isFocused)
             {
                 rotYInput.text = gates[gateSelected].rotation.y.ToString("F1");
             }
-            else if (rotYInput.isFocused)
+            else if (rotYInput.isFocused && float.TryParse(rotYInput.text, out float y))
             {
-                gates[gateSelected].rotation.y = float.Parse(rotYInput.text);
+                gates[gateSelected].rotation.y = y;
             }
             if (!rotZInput.isFocused)
             {
                 rotZInput.text = gates[gateSelected].rotation.z.ToString("F1");
             }
-            else if (rotZInput.isFocused)
+            else if (rotZInput.isFocused && float.TryParse(rotZInput.text, out float z))
             {
-                gates[gateSelected].rotation.z = float.Parse(rotZInput.text);
+                gates[gateSelected].rotation.z = z;
             }
             // newObjectRotation's euler angles are added so the saved rotation stays relative to
             // the prefab's spawn orientation.
@@ -409,25 +409,25 @@ public class TrackDesignerProcessing : MonoBehaviour, IPointerClickHandler
             {
                 scaleXInput.text = gates[gateSelected].scale.x.ToString("F1");
             }
-            else if (scaleXInput.isFocused)
+            else if (scaleXInput.isFocused && float.TryParse(scaleXInput.text, out float x))
             {
-                gates[gateSelected].scale.x = float.Parse(scaleXInput.text);
+                gates[gateSelected].scale.x = x;
             }
             if (!scaleYInput.isFocused)
             {
                 scaleYInput.text = gates[gateSelected].scale.y.ToString("F1");
             }
-            else if (scaleYInput.isFocused)
+            else if (scaleYInput.isFocused && float.TryParse(scaleYInput.text, out float y))
             {
-                gates[gateSelected].scale.y = float.Parse(scaleYInput.text);
+                gates[gateSelected].scale.y = y;
             }
             if (!scaleZInput.isFocused)
             {
                 scaleZInput.text = gates[gateSelected].scale.z.ToString("F1");
             }
-            else if (scaleZInput.isFocused)
+            else if (scaleZInput.isFocused && float.TryParse(scaleZInput.text, out float z))
             {
-                gates[gateSelected].scale.z = float.Parse(scaleZInput.text);
+                gates[gateSelected].scale.z = z;
             }
             // The stored scale is 1 for a normal-sized gate, and the prefab needs 100 times that
             // as its local scale. For example, a stored 1.5 gives a local scale of 150.
@@ -461,9 +461,8 @@ public class TrackDesignerProcessing : MonoBehaviour, IPointerClickHandler
     }
     public void SelectGate()
     {
-        // Convert.ToInt32 is called on the raw field text, so this path expects the field to hold
-        // digits.
-        int text = System.Convert.ToInt32(gateNumberInput.text);
+        // Text that is not a number reads as 0 and takes the out-of-range path.
+        int.TryParse(gateNumberInput.text, out int text);
 
         // An out-of-range number leaves the selection unchanged and only sets the message.
         if (text > totalGates || text < 1)
@@ -488,7 +487,7 @@ public class TrackDesignerProcessing : MonoBehaviour, IPointerClickHandler
     {
         if (gatesObj[gateSelected] != null)
         {
-            int text = System.Convert.ToInt32(gateNumberInput.text);
+            int.TryParse(gateNumberInput.text, out int text);
 
             if (text > totalGates || text < 1)
             {
@@ -592,7 +591,7 @@ public class TrackDesignerProcessing : MonoBehaviour, IPointerClickHandler
             foreach (RaycastResult r in results)
             {
                 Debug.Log("Hit UI " + r.gameObject.name);
-                if (r.gameObject != null || r.gameObject.name == "Discription" || r.gameObject.name == "Heading")
+                if (r.gameObject != null && r.gameObject.name != "Discription" && r.gameObject.name != "Heading")
                 {
                     checkHitUI = false;
                 }

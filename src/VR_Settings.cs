@@ -19,6 +19,8 @@ public class VR_Settings : MonoBehaviour
     void Start()
     {
         XRSettings.enabled = false;
+        // The HUD starts on the screen, so the flag starts off even after a scene reload.
+        vrEnabled = false;
         // Finds the spawned quad by its clone name, so it is null if the quad is not spawned yet
         // or is renamed.
         Quad250 = GameObject.Find("Quad_250(Clone)");

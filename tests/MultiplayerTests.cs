@@ -24,7 +24,7 @@ public class MultiplayerTests : Host
             IsVisible = visible,
             CustomRoomProperties = new Hashtable { { "S", scene }, { "T", 1 }, { "N", 5 } },
             CustomRoomPropertiesForLobby = new[] { "S", "T", "N" }
-        }, "Ann", "Scene_Main");
+        }, "Ann", "Scene_Main", new Hashtable { { "P", 1 } });
 
     /// <summary>This pilot creates a one-lap room and races in it with a second pilot.</summary>
     static PhotonPlayer RaceWithSecondPilot()
@@ -141,6 +141,30 @@ public class MultiplayerTests : Host
         Assert.False(PhotonNetwork.isMasterClient);
         Assert.Equal("Scene_Main", SceneManager.GetActiveScene().name);
         Assert.True((Quad.transform.position - new Vector3(0.5f, 0.5f, 0f)).magnitude < 0.1f);
+
+        // Bob takes slot 3; this pilot leaves and joins again, and gets the free slot 2, not Bob's.
+        PhotonServer.JoinOtherPlayer("Bob").SetCustomProperties(new Hashtable { { "P", 3 } });
+        Find<ui_scripts>("HUD").ExitScene();
+        EngineHost.Frames(1);
+        network = Find<NetworkManager>("NetworkManager");
+        network.Join_Hidden_Check(true);
+        network.joinHiddenName.GetComponent<InputField>().text = "Secret";
+        network.join_room();
+        EngineHost.Frames(2);
+        Assert.Equal(3, PhotonNetwork.playerList.Length);
+        Assert.True((Quad.transform.position - new Vector3(0.5f, 0.5f, 0f)).magnitude < 0.1f);
+    }
+
+    [Fact]
+    public void JoinOrCreateMakesARoomWithTheChosenSettingsThatAFreeAccountRacesIn()
+    {
+        NetworkManager network = Lobby();
+        network.createRoomName.text = "Quick";
+        network.join_or_create_room();
+        EngineHost.Frames(2);
+        Assert.Equal("Scene_Main", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, PhotonNetwork.room.CustomProperties["S"]);
+        Assert.Equal(1, NetworkManager.totalLaps);
     }
 
     [Fact]

@@ -234,6 +234,10 @@ public class SettingsTests : Host
         Assert.Equal(1, PlayerPrefs.GetInt("EnablePID"));
         Assert.Equal(70f, PlayerPrefs.GetFloat("Quad_Pitch_P"));
 
+        Open("UI");
+        q = QuadScreen();
+        Assert.True(q.quadEnable_PID_Toggle.isOn);
+        Assert.Equal(70f, q.quadPitch_P_Slider.value);
         Find<SceneTrackSelection>("SceneTrackSelection").FreeFlightButtonPressed();
         EngineHost.Frames(2);
         Assert.Equal(1.2f, Quad.GetComponent<Rigidbody>().mass);

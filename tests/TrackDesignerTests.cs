@@ -75,11 +75,18 @@ public class TrackDesignerTests : Host
         Assert.Equal(2.5f, designer.gates[3].position.x, 1);
         Assert.Equal(0f, designer.posXSlider.value);
         designer.posYInput.isFocused = true;
+        designer.posYInput.text = "";
+        EngineHost.Frames(1);
         designer.posYInput.text = "4";
         EngineHost.Frames(1);
         designer.posYInput.isFocused = false;
         Assert.True((GameObject.Find("GateP_3").transform.position - new Vector3(2.5f, 4f, 2f)).magnitude < 0.1f);
         Hold(designer.rotYSlider, 1f);
+        Assert.Equal(25f, designer.gates[3].rotation.y, 0);
+        designer.rotYInput.isFocused = true;
+        designer.rotYInput.text = "-";
+        EngineHost.Frames(1);
+        designer.rotYInput.isFocused = false;
         Assert.Equal(25f, designer.gates[3].rotation.y, 0);
         Hold(designer.scaleXSlider, 1f);
         Assert.Equal(200f, GameObject.Find("GateP_3").transform.localScale.x, 0);

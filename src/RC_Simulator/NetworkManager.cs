@@ -240,6 +240,11 @@ namespace RC_Simulator
                     MaxPlayers = 4,
 
                 };
+                // A room made here carries the same settings as one from create_room, which
+                // OnJoinedRoom reads back.
+                room_options.CustomRoomProperties =
+                    new ExitGames.Client.Photon.Hashtable { { "S", sceneSelected }, { "T", trackSelected }, { "N", totalLaps } };
+                room_options.CustomRoomPropertiesForLobby = new[] { "S", "T", "N" };
 
                 PhotonNetwork.JoinOrCreateRoom(createRoomName.text, room_options, null);
             }
@@ -503,10 +508,16 @@ namespace RC_Simulator
             //this array stores values of positions w.r.t. the cars width
             Vector3[] pos = new Vector3[4] { new Vector3(1, 0.5f, 0), new Vector3(0.5f, 0.5f, 0), new Vector3(0, 0.5f, 0), new Vector3(-0.5f, 0.5f, 0) };
 
-            // The player count at load time is 1 to 4 and picks the grid slot. For example, the
-            // third player gets index 3, which is pos[2] = (0, 0.5, 0). playerPositionAndName has
-            // 5 entries, so slot 0 is never written.
-            int index = PhotonNetwork.playerList.Length; //each player has diff index in the array
+            // The grid slot is the lowest of 1 to 4 that no other pilot holds in its "P" property,
+            // so a pilot who joins after another left does not spawn on a pilot still there. For
+            // example, slot 3 is pos[2] = (0, 0.5, 0). playerPositionAndName has 5 entries, so
+            // slot 0 is never written.
+            int index = 1; //each player has diff index in the array
+            while (PhotonNetwork.otherPlayers.Any(p => Convert.ToInt32(p.CustomProperties["P"]) == index))
+            {
+                index++;
+            }
+            PhotonNetwork.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "P", index } });
             mySpawnPointInt = index;
 
             mySpawnPoint = pos[mySpawnPointInt - 1];

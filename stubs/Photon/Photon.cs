@@ -50,6 +50,12 @@ public class PhotonPlayer
     public PhotonPlayer(int id, string nickName) { ID = id; NickName = nickName; }
     public int ID { get; }
     public string NickName { get; set; }
+    /// <summary>The player's properties, which every client in the room sees.</summary>
+    public Hashtable CustomProperties { get; } = new Hashtable();
+    public void SetCustomProperties(Hashtable propertiesToSet)
+    {
+        foreach (var kv in propertiesToSet) CustomProperties[kv.Key] = kv.Value;
+    }
     public override string ToString() => "#" + ID + " '" + NickName + "'";
 }
 
@@ -134,6 +140,7 @@ public static class PhotonNetwork
     public static bool inRoom => room != null;
     public static PhotonPlayer player { get; internal set; } = new PhotonPlayer(1, "Pilot");
     public static PhotonPlayer[] playerList => room != null ? room.players.ToArray() : new[] { player };
+    public static PhotonPlayer[] otherPlayers => playerList.Where(p => p != player).ToArray();
     public static bool isMasterClient => room != null && room.master == player;
     /// <summary>The server's clock, which here is the stand-in engine's.</summary>
     public static double time => Time.time;
@@ -284,10 +291,11 @@ public static class PhotonServer
         else if (r.master == p) r.master = r.players.OrderBy(x => x.ID).First();
     }
 
-    /// <summary>Another client makes a room; a client in the lobby sees the list change.</summary>
-    public static Room CreateRoomOfOtherClient(string roomName, RoomOptions options, string masterName, string loadedLevel = null)
+    /// <summary>Another client makes a room, with the properties its client gives its own player; a client in the lobby sees the list change.</summary>
+    public static Room CreateRoomOfOtherClient(string roomName, RoomOptions options, string masterName, string loadedLevel = null, Hashtable masterProperties = null)
     {
         Room r = NewRoom(roomName, options, new PhotonPlayer(++lastPlayerID, masterName));
+        if (masterProperties != null) r.master.SetCustomProperties(masterProperties);
         r.loadedLevel = loadedLevel;
         if (PhotonNetwork.insideLobby) Dispatch("OnReceivedRoomListUpdate");
         return r;
