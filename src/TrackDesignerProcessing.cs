@@ -438,7 +438,7 @@ public class TrackDesignerProcessing : MonoBehaviour, IPointerClickHandler
     {
         // This only runs while the colour panel is open. Otherwise the sliders would overwrite the
         // selected gate's colour every frame.
-        if (gateSelected != 0 && gatesObj[gateSelected] != null && colorUI.GetActive())
+        if (gateSelected != 0 && gatesObj[gateSelected] != null && colorUI.activeSelf)
         {
             for (int g = 1; g <= totalGates; g++)
             {
@@ -525,7 +525,7 @@ public class TrackDesignerProcessing : MonoBehaviour, IPointerClickHandler
             {
                 gatesObj[g].GetComponent<Renderer>().material.color = gates[g].color;               //apply color to all gates (i.e. resetting)
 
-                if (colorUI.GetActive())
+                if (colorUI.activeSelf)
                 {
                     //fetch and update color sliders to new color when highlighted (since entering color panel or change selection fteches @selected's color)
                     colorRSlider.value = gates[gateSelected].color.r;
@@ -537,7 +537,7 @@ public class TrackDesignerProcessing : MonoBehaviour, IPointerClickHandler
 
         // Yellow marks the selection only outside the colour panel, so the shown colour there is
         // the gate's real colour.
-        if (gatesObj[gateSelected] != null && !colorUI.GetActive())
+        if (gatesObj[gateSelected] != null && !colorUI.activeSelf)
         {
             gatesObj[gateSelected].GetComponent<Renderer>().material.color = Color.yellow;         //apply color if not entering a progam that uses color change
         }

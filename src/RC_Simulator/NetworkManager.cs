@@ -121,7 +121,7 @@ namespace RC_Simulator
             }
 
             //if enable network button is active, it means we are currently disabled, and hence we will hide disable network button
-            if (enableNetworkButton.gameObject.GetActive())
+            if (enableNetworkButton.gameObject.activeSelf)
             {
                 disableNetworkButton.gameObject.SetActive(false);
             }

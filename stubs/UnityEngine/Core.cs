@@ -78,7 +78,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && !destroyed && !isAsset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public bool GetActive() => activeSelf;
 
         public void SetActive(bool value)
         {
