@@ -25,7 +25,7 @@ public class GamePlay : Photon.PunBehaviour
     public static int playerPosition;
 
     public static string globalChatSend = "";
-    public static string globalChatRecieved = "";
+    public static string globalChatReceived = "";
     public static bool sendGlobalChat;
 
     private class Progress
@@ -52,7 +52,7 @@ public class GamePlay : Photon.PunBehaviour
         totalGates = GameObject.FindGameObjectsWithTag("gates").Length;
         lapsFinished = 0;
         playerPosition = 0;
-        globalChatRecieved = "";
+        globalChatReceived = "";
         Standings();
     }
 
@@ -137,7 +137,7 @@ public class GamePlay : Photon.PunBehaviour
     [PunRPC]
     public void ReceiveChat(string line)
     {
-        globalChatRecieved += line + "\n";
+        globalChatReceived += line + "\n";
     }
 
     public override void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer)

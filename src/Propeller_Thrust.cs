@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Works out the thrust of one propeller each physics step and drives its spin, blur, pitch and
-/// volume. The static Collided, Splash and out_off_range flags are shared by all propellers, so one
+/// volume. The static Collided, Splash and out_of_range flags are shared by all propellers, so one
 /// hit cuts the thrust of every propeller.
 /// </summary>
 public class Propeller_Thrust : MonoBehaviour
@@ -42,7 +42,7 @@ public class Propeller_Thrust : MonoBehaviour
         // thrust.
         Collided = 1;
         Splash = 1;
-        out_off_range = 1;
+        out_of_range = 1;
         volume_vfx = 1.0f;
 
         if (is_clockwise == true)
@@ -70,11 +70,11 @@ public class Propeller_Thrust : MonoBehaviour
             {
                 // Control mode 2 allows reversed thrust down to -1. Other modes keep an idle floor
                 // of 0.025.
-                input_inst = Mathf.Clamp(c_input * Collided * Splash * out_off_range, -1f, 1f);
+                input_inst = Mathf.Clamp(c_input * Collided * Splash * out_of_range, -1f, 1f);
             }
             else
             {
-                input_inst = Mathf.Clamp(c_input * Collided * Splash * out_off_range, 0.025f, 1f);
+                input_inst = Mathf.Clamp(c_input * Collided * Splash * out_of_range, 0.025f, 1f);
             }
         }
         else
@@ -97,7 +97,7 @@ public class Propeller_Thrust : MonoBehaviour
 
         // arm_off removes the speed loss when disarmed, so a disarmed prop gives zero thrust and
         // not a reversed one.
-        thrust = (input_inst * max_thrust) - (dynamics * Collided * Splash * out_off_range * arm_off);
+        thrust = (input_inst * max_thrust) - (dynamics * Collided * Splash * out_of_range * arm_off);
 
 
     }
@@ -113,11 +113,11 @@ public class Propeller_Thrust : MonoBehaviour
         // since the input is negative too.
         if (input_inst < 0f)
         {
-            multi_vfx = -2.0f * Collided * Splash * out_off_range; pitch_vfx = -2f * Collided * Splash * out_off_range; volume_vfx = -0.15f * Collided * Splash * out_off_range;
+            multi_vfx = -2.0f * Collided * Splash * out_of_range; pitch_vfx = -2f * Collided * Splash * out_of_range; volume_vfx = -0.15f * Collided * Splash * out_of_range;
         }
         else
         {
-            multi_vfx = 2.0f * Collided * Splash * out_off_range; pitch_vfx = 5f * Collided * Splash * out_off_range; volume_vfx = 0.15f * Collided * Splash * out_off_range;
+            multi_vfx = 2.0f * Collided * Splash * out_of_range; pitch_vfx = 5f * Collided * Splash * out_of_range; volume_vfx = 0.15f * Collided * Splash * out_of_range;
         }
 
         transform.Rotate(0, 0f, input_inst * max_rpm * rotation_reverse_multi);
@@ -153,5 +153,5 @@ public class Propeller_Thrust : MonoBehaviour
 
     public static int Collided = 1;
     public static int Splash = 1;
-    public static int out_off_range = 1;
+    public static int out_of_range = 1;
 }

@@ -85,7 +85,7 @@ public class QuadSettings : MonoBehaviour
         ReadPref();
         // Sliders start locked. CheckPro in Update unlocks them only for Pro users with the toggle
         // on.
-        DisbalePID();
+        DisablePID();
         if (!quadEnable_PID_Toggle.isOn)
         {
             UpdatePIDSliders();
@@ -212,7 +212,7 @@ public class QuadSettings : MonoBehaviour
             }
             else
             {
-                DisbalePID();
+                DisablePID();
             }
         }
         else
@@ -225,7 +225,7 @@ public class QuadSettings : MonoBehaviour
             // being saved for a free account.
             quadEnable_PID_Toggle.isOn = false;
             quadEnable_PID_Toggle.enabled = false;
-            DisbalePID();
+            DisablePID();
             disabledPIDPanel.SetActive(true);
         }
     }
@@ -267,8 +267,8 @@ public class QuadSettings : MonoBehaviour
         quadYaw_Rates_Slider.interactable = true;
     }
 
-    // Disble PID Settins for both Free and Pro Account
-    void DisbalePID()
+    // Disable PID Settings for both Free and Pro Account
+    void DisablePID()
     {
         quadSenstivityDropdown.enabled = true;
         quadPitch_P_Slider.interactable = false;

@@ -227,7 +227,7 @@ public class Quadcopter_Dynamics : Photon.PunBehaviour {
     /// and once_reset stops later events from restarting it until manual_reset.
     /// </summary>
     void reset_function() {
-        if (Propeller_Thrust.Collided == 0 || Propeller_Thrust.Splash == 0 || Propeller_Thrust.out_off_range == 0) {
+        if (Propeller_Thrust.Collided == 0 || Propeller_Thrust.Splash == 0 || Propeller_Thrust.out_of_range == 0) {
             if ((!resetting) && (!once_reset)) {
                 resetting = true;
                 reset_time_begin = Time.time;
@@ -267,7 +267,7 @@ public class Quadcopter_Dynamics : Photon.PunBehaviour {
         GetComponent<Controller_Board>().Reset_PID();
         Propeller_Thrust.Collided = 1;
         Propeller_Thrust.Splash = 1;
-        Propeller_Thrust.out_off_range = 1;
+        Propeller_Thrust.out_of_range = 1;
         resetting = false;
         once_reset = false;
         GetComponent<Rigidbody>().drag = aero_Drag;
@@ -283,7 +283,7 @@ public class Quadcopter_Dynamics : Photon.PunBehaviour {
         // Limits are 600 from the Human_Camera object or 120 in world height. Human_Cam must exist
         // or this throws.
         if ((controller_distance > 600f) || (transform.position.y > 120f))
-            Propeller_Thrust.out_off_range = 0;
+            Propeller_Thrust.out_of_range = 0;
     }
 
     void OnTriggerEnter(Collider other) {

@@ -27,7 +27,7 @@ public class RaceControl : PunBehaviour
     public static PlayerState playerState = PlayerState.Disconnected;
     private static double raceStartIn;
     private double startTime;
-    private double raceStartInIime;
+    private double raceStartInTime;
     private double countdownTime;
 
     private void Awake()
@@ -44,7 +44,7 @@ public class RaceControl : PunBehaviour
         // including this client's own.
         photonView.RPC("ConfirmLoad", PhotonTargets.All);
         playerState = PlayerState.Connected;
-        raceStartInIime = 30.0;
+        raceStartInTime = 30.0;
         countdownTime = 5.0;
         startTime = PhotonNetwork.time;
 
@@ -72,7 +72,7 @@ public class RaceControl : PunBehaviour
                         // The master counts whole seconds down from 30, starting when a second
                         // pilot is present, and broadcasts the value every frame. For example,
                         // 12.7 s elapsed gives 30 - 12 = 18.
-                        raceStartIn = raceStartInIime - (int)(PhotonNetwork.time - startTime);
+                        raceStartIn = raceStartInTime - (int)(PhotonNetwork.time - startTime);
                         photonView.RPC("RaceStartTime", PhotonTargets.All, raceStartIn);
                         messagesGUI.text = "Waiting for more pilots" + "\n" + "Countdown starts in: " + raceStartIn + " secs.";
                         CheckCountdown();
@@ -150,7 +150,7 @@ public class RaceControl : PunBehaviour
         raceTime = PhotonNetwork.time - startTime;
 
         bool timedOut = false;
-        if (raceTime > raceStartInIime)
+        if (raceTime > raceStartInTime)
         {
             timedOut = true;
         }
@@ -174,14 +174,14 @@ public class RaceControl : PunBehaviour
     }
 
     // <overrides>
-    public override void OnPhotonPlayerDisconnected(PhotonPlayer disconnetedPlayer)
+    public override void OnPhotonPlayerDisconnected(PhotonPlayer disconnectedPlayer)
     {
-        Debug.Log(disconnetedPlayer.NickName + " disconnected...");
+        Debug.Log(disconnectedPlayer.NickName + " disconnected...");
         // Slots 1..4 are used, so sortID must have at least 5 entries. A leaver's slot is cleared
         // only if that pilot had not finished, which keeps finishers in the results.
         for (int i = 1; i <= 4; i++)
         {
-            if ((GamePlay.sortID[i] == disconnetedPlayer.ID) && (GamePlay.raceStateAll[i] != RaceState.FINISHED))
+            if ((GamePlay.sortID[i] == disconnectedPlayer.ID) && (GamePlay.raceStateAll[i] != RaceState.FINISHED))
             {
                 GamePlay.sortID[i] = 0;
             }

@@ -462,16 +462,16 @@ public class TrackDesignerProcessing : MonoBehaviour, IPointerClickHandler
     public void SelectGate()
     {
         // Text that is not a number reads as 0 and takes the out-of-range path.
-        int.TryParse(gateNumberInput.text, out int text);
+        int.TryParse(gateNumberInput.text, out int number);
 
         // An out-of-range number leaves the selection unchanged and only sets the message.
-        if (text > totalGates || text < 1)
+        if (number > totalGates || number < 1)
         {
             error = "Please select number from 1 to total number of gates in scene";
         }
         else
         {
-            gateSelected = text;
+            gateSelected = number;
         }
         HighLightSelected(gateSelected);
         UpdateGateNumber();
@@ -487,9 +487,9 @@ public class TrackDesignerProcessing : MonoBehaviour, IPointerClickHandler
     {
         if (gatesObj[gateSelected] != null)
         {
-            int.TryParse(gateNumberInput.text, out int text);
+            int.TryParse(gateNumberInput.text, out int number);
 
-            if (text > totalGates || text < 1)
+            if (number > totalGates || number < 1)
             {
                 error = "Please select number from 1 to total gates in scene";
             }
@@ -497,18 +497,18 @@ public class TrackDesignerProcessing : MonoBehaviour, IPointerClickHandler
             {
                 // This swaps two gates' order. Both objects are renamed to their new indices, and
                 // the selection follows the moved gate.
-                CustomTrackEntry gateTemp = gates[text];            //"cut" from gate # (swapping with selected gate)
-                GameObject gateTempObj = gatesObj[text];
+                CustomTrackEntry gateTemp = gates[number];          //"cut" from gate # (swapping with selected gate)
+                GameObject gateTempObj = gatesObj[number];
 
-                gates[text] = gates[gateSelected];                  //"paste" on gate # from selected gate
-                gatesObj[text] = gatesObj[gateSelected];
-                RenameGates(text);
+                gates[number] = gates[gateSelected];                //"paste" on gate # from selected gate
+                gatesObj[number] = gatesObj[gateSelected];
+                RenameGates(number);
 
                 gates[gateSelected] = gateTemp;                     //"paste" selected gate onto # gate (completing swap)
                 gatesObj[gateSelected] = gateTempObj;
                 RenameGates(gateSelected);
 
-                gateSelected = text;                                //update selected to match # (since it was selected before)
+                gateSelected = number;                              //update selected to match # (since it was selected before)
             }
             HighLightSelected(gateSelected);
             UpdateGateNumber();

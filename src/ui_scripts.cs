@@ -132,7 +132,7 @@ public class ui_scripts : Photon.PunBehaviour {
             warning_text[1] = "Splash...!\n";
         } else
             warning_text[1] = "";
-        if (Propeller_Thrust.out_off_range == 0) {
+        if (Propeller_Thrust.out_of_range == 0) {
             warning_text[2] = "Out of Range..\n";
         } else
             warning_text[2] = "";
@@ -156,7 +156,7 @@ public class ui_scripts : Photon.PunBehaviour {
         hor_vel_text.GetComponent<Text>().text = "Hor. Speed: " + (Quadcopter_Dynamics.hor_vel * unitsSpeedHorMulti).ToString("F1") + unitsSpeedHor;
         ver_vel_text.GetComponent<Text>().text = "Ver. Speed: " + (Quadcopter_Dynamics.ver_vel * unitsSpeedVerMulti).ToString("F1") + unitsSpeedVer; ;
         battery_percentage_text.GetComponent<Text>().text = "";
-        receivedChatTextField.text = GamePlay.globalChatRecieved;
+        receivedChatTextField.text = GamePlay.globalChatReceived;
 
         if (Propeller_Thrust.Splash == 0)
             underWater.enabled = true;

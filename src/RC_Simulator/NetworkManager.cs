@@ -311,14 +311,14 @@ namespace RC_Simulator
         {
             Debug.Log("Joined Room " + PhotonNetwork.room);
 
-            Room Troom = PhotonNetwork.room; //Getting Custom Room Properties back after making choices.
+            Room room = PhotonNetwork.room; //Getting Custom Room Properties back after making choices.
             // The room's values overwrite the local choices. A missing key converts from null to
             // 0, and CheckPro treats scene 0 as pro-only.
-            sceneSelected = Convert.ToInt32(Troom.CustomProperties["S"]);
-            trackSelected = Convert.ToInt32(Troom.CustomProperties["T"]);
-            totalLaps = Convert.ToInt32(Troom.CustomProperties["N"]);
-            Debug.Log("Custom Room Properties Received " + Troom.Name + "Scene: " + Troom.CustomProperties["S"] + "Track: " + Troom.CustomProperties["T"]  + "Total Laps: " + Troom.CustomProperties["N"]);
-            Debug.Log("Custom Room Properties Assigned to Variables " + Troom.Name + "Scene: " + sceneSelected + "Track: " + trackSelected + "Total Laps: " + totalLaps);
+            sceneSelected = Convert.ToInt32(room.CustomProperties["S"]);
+            trackSelected = Convert.ToInt32(room.CustomProperties["T"]);
+            totalLaps = Convert.ToInt32(room.CustomProperties["N"]);
+            Debug.Log("Custom Room Properties Received " + room.Name + "Scene: " + room.CustomProperties["S"] + "Track: " + room.CustomProperties["T"]  + "Total Laps: " + room.CustomProperties["N"]);
+            Debug.Log("Custom Room Properties Assigned to Variables " + room.Name + "Scene: " + sceneSelected + "Track: " + trackSelected + "Total Laps: " + totalLaps);
 
             createRoomName.text = ""; //reset this text in text component
 
