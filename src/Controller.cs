@@ -258,8 +258,7 @@ public class Controller : MonoBehaviour {
     /// </summary>
     void JoyStickLookout() {
         // this assign axis to the look out variable
-        var page = pageSelected;
-        switch (page) {
+        switch (pageSelected) {
             case 2:
                 if (lookOutJoystick != "" && change == true) {
                     throttleJoystick = lookOutJoystick;
@@ -661,14 +660,10 @@ public class Controller : MonoBehaviour {
     /// axis inside the window wins.
     /// </summary>
     void DetectJoystickCondition(string joystick) {
-        var positive = joyDetectRangePos;
-        var negative = joyDetectRangeNeg;
-        var positiveExt = joyDetectRangePosExt;
-        var negativeExt = joyDetectRangeNegExt;
-        if (Input.GetAxis(joystick) > positive && Input.GetAxis(joystick) < positiveExt) {
+        if (Input.GetAxis(joystick) > joyDetectRangePos && Input.GetAxis(joystick) < joyDetectRangePosExt) {
             lookOutJoystick = joystick;
         }
-        else if (Input.GetAxis(joystick) < negative && Input.GetAxis(joystick) > negativeExt) {
+        else if (Input.GetAxis(joystick) < joyDetectRangeNeg && Input.GetAxis(joystick) > joyDetectRangeNegExt) {
             lookOutJoystick = joystick;
         }
     }
@@ -742,8 +737,7 @@ public class Controller : MonoBehaviour {
     /// </summary>
     void JoystickConnected() {
         // shows all connected joystick in UI for Debug
-        string[] connectedJoystick;
-        connectedJoystick = Input.GetJoystickNames();
+        string[] connectedJoystick = Input.GetJoystickNames();
         string showConnectedJoystick = "";
 
         for (int i = 0; i < connectedJoystick.Length; i++) {

@@ -25,6 +25,5 @@ public class External_Forces : MonoBehaviour
         // this runs in Update, the total push grows with the frame rate.
         transform.GetComponent<Rigidbody>().AddForce(UnityEngine.Random.Range(-random_force, random_force), UnityEngine.Random.Range(-random_force, random_force), UnityEngine.Random.Range(-random_force, random_force));
         transform.GetComponent<Rigidbody>().AddTorque(UnityEngine.Random.Range(-random_torque, random_torque), UnityEngine.Random.Range(-random_torque, random_torque), UnityEngine.Random.Range(-random_torque, random_torque));
-        Vector3 linvel = transform.GetComponent<Rigidbody>().velocity;
     }
 }

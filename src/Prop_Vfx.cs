@@ -12,8 +12,7 @@ public class Prop_Vfx : MonoBehaviour
     void Update()
     {
         // A fixed spin of 5000 degrees each frame, for a display prop that is not flying.
-        Vector3 Rotate = new Vector3(0, 0, 5000);
-        VFX(Rotate, 0.5f, 1f, 0.025f);
+        VFX(new Vector3(0, 0, 5000), 0.5f, 1f, 0.025f);
     }
 
     public void VFX(Vector3 rotate, float alphaTransparent, float pitch, float volume)

@@ -88,8 +88,7 @@ public class Propeller_Thrust : MonoBehaviour
         Vector3 localVel = transform.InverseTransformDirection(Quad.GetComponent<Rigidbody>().GetPointVelocity(transform.position));
         local_velocity = localVel.z;
 
-        float lV = 0f;
-        lV = Mathf.Clamp(local_velocity, -dynamic_thrust_velocity, dynamic_thrust_velocity);
+        float lV = Mathf.Clamp(local_velocity, -dynamic_thrust_velocity, dynamic_thrust_velocity);
 
         // Thrust falls linearly as axial speed nears the velocity at which thrust falls off. For
         // example, at half of it, 6.5 max thrust loses 3.25.

@@ -8,7 +8,4 @@ public class Swing_Rotate : UnityEngine.MonoBehaviour {
 		// Scaling by deltaTime makes speed degrees per second around local X.
 		this.transform.Rotate(speed * UnityEngine.Time.deltaTime, 0f, 0f);
 	}
-
-	public Swing_Rotate() {
-	}
 }

@@ -602,8 +602,7 @@ public class TrackDesignerProcessing : MonoBehaviour, IPointerClickHandler
             // to the clicked point.
             if (checkHitUI && totalGates > 0)
             {
-                RaycastHit hit = new RaycastHit();
-                if (Physics.Raycast(sceneDesignCamera.ScreenPointToRay(Input.mousePosition), out hit))
+                if (Physics.Raycast(sceneDesignCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit))
                 {
                     Debug.Log("Hit " + hit.transform.gameObject.name);
                     // Layer 11 is the layer this code treats as gates.
@@ -816,10 +815,9 @@ public class TrackDesignerProcessing : MonoBehaviour, IPointerClickHandler
     }
     private void SaveFileInputValueChanged(InputField name)
     {
-        string temp = name.text;
-        gateName = temp;
+        gateName = name.text;
         // An empty name disables saving, so no file is written as only the prefix.
-        if (temp == "")
+        if (gateName == "")
         {
             savePopupButton.interactable = false;
         }

@@ -154,7 +154,7 @@ public class ui_scripts : Photon.PunBehaviour {
 
         altitude_text.GetComponent<Text>().text = "Altitude: " + (Quadcopter_Dynamics.altitude * unitsAltitudeMulti).ToString("F1") + unitsAltitude;
         hor_vel_text.GetComponent<Text>().text = "Hor. Speed: " + (Quadcopter_Dynamics.hor_vel * unitsSpeedHorMulti).ToString("F1") + unitsSpeedHor;
-        ver_vel_text.GetComponent<Text>().text = "Ver. Speed: " + (Quadcopter_Dynamics.ver_vel * unitsSpeedVerMulti).ToString("F1") + unitsSpeedVer; ;
+        ver_vel_text.GetComponent<Text>().text = "Ver. Speed: " + (Quadcopter_Dynamics.ver_vel * unitsSpeedVerMulti).ToString("F1") + unitsSpeedVer;
         battery_percentage_text.GetComponent<Text>().text = "";
         receivedChatTextField.text = GamePlay.globalChatReceived;
 

@@ -390,7 +390,7 @@ namespace RC_Simulator
 
             int m_hidden = 0;
 
-            roomListUI.GetComponent<Dropdown>().ClearOptions(); //clear all the content from Dropdown list component
+            roomListUI.ClearOptions(); //clear all the content from Dropdown list component
 
             foreach (RoomInfo room in PhotonNetwork.GetRoomList())
             {
