@@ -215,9 +215,9 @@ public class SceneTrackSelection : MonoBehaviour
             foreach (FileInfo file in files)
             {
                 Debug.Log("File Names: " + file.Name);
-                // Removes the ".xml" suffix and the 6-character "gates_" prefix. For example,
-                // "gates_Loop.xml" becomes "Loop".
-                string gateName = file.Name.Remove(file.Name.Length - 4).Substring(6);
+                // Removes the ".xml" suffix and the "gates_" prefix. For example, "gates_Loop.xml"
+                // becomes "Loop".
+                string gateName = file.Name.Remove(file.Name.Length - 4).Substring(gateNamePrefix.Length);
              
                 gateNames.Add(gateName);
             }

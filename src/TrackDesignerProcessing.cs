@@ -447,7 +447,7 @@ public class TrackDesignerProcessing : MonoBehaviour, IPointerClickHandler
                 gatesObj[g].GetComponent<Renderer>().material.color = gates[g].color;                   //reset all gates to their # color
             }
             // Slider values are pulled from the gate only when the selection changes. Otherwise
-            // line 413 would read the sliders back before they are loaded.
+            // the colour taken from the sliders below would read them before they are loaded.
             if (gateSelected != oldSelected)            //highlight only when gate selected changes or enter panel
             {
                 HighLightSelected(gateSelected);
@@ -851,9 +851,8 @@ public class TrackDesignerProcessing : MonoBehaviour, IPointerClickHandler
         foreach (FileInfo f in info)
         {
             Debug.Log("File Names: " + f.Name);
-            // The 6 is the length of "gates_", and the 4 is the length of ".xml". For example,
-            // "gates_loop.xml" is listed as "loop".
-            string temp = f.Name.Remove(f.Name.Length - 4).Substring(6);    //remove file endings which are 4 characters long (".xml") and then subtract out the gate prefix (6 chars)
+            // The 4 is the length of ".xml". For example, "gates_loop.xml" is listed as "loop".
+            string temp = f.Name.Remove(f.Name.Length - 4).Substring(gateNamePrefix.Length);    //remove file endings which are 4 characters long (".xml") and then subtract out the gate prefix
             gateNames.Add(temp);
         }
         openFileDropdown.AddOptions(gateNames);
