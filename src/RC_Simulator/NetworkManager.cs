@@ -422,10 +422,10 @@ namespace RC_Simulator
                 Debug.Log("Room List Updated: " + room.Name + " : " + Scene + " " + track + " " + totallaps + ProOnly);
             }
 
-            // m_hidden stays 0 in this method, so s equals roomName.Count.
-            int s = roomName.Count + m_hidden;
+            // m_hidden stays 0 in this method, so roomCount equals roomName.Count.
+            int roomCount = roomName.Count + m_hidden;
 
-            for (int i = 0; i < s; i++)
+            for (int i = 0; i < roomCount; i++)
             {
                 roomNameCustomDisplay.Add(roomName[i] + roomNameCustomDefinition[i]);
             }
@@ -434,15 +434,15 @@ namespace RC_Simulator
 
             // With no rooms, roomNameToJoin keeps its previous value. Otherwise it defaults to the
             // first room listed, the one the caption shows once the options are rebuilt.
-            if (s - m_hidden >= 1)
+            if (roomCount - m_hidden >= 1)
             {
                 roomNameToJoin = roomName[0];
             }
 
-            total_Rooms = s;
+            total_Rooms = roomCount;
             hidden_Rooms = m_hidden;
 
-            Debug.Log("Total Rooms " + s + " Hidden " + m_hidden);
+            Debug.Log("Total Rooms " + roomCount + " Hidden " + m_hidden);
         }
 
         //joined lobby means online automatically and we dont have show online button
